@@ -95,7 +95,7 @@ namespace WelriTra
                     string shellFile = ret[1];
                     FileInfo fileInfo = new FileInfo(FileName);
 
-                    TimerLog = fileInfo.DirectoryName + "\\..\\AGM-output\\TEMP\\" + partnumber + "_timer.log";
+                    TimerLog = Path.Combine(fileInfo.DirectoryName, "..", "AGM-output", "TEMP", partnumber + "_timer.log");
                     if (TimerLog != "")
                     {
                         msmLogger.logging(TimerLog, "Part Name : " + partnumber);

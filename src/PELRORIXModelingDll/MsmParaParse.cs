@@ -140,7 +140,7 @@ namespace WelriTra
             }
             // create shell file
             FileInfo fi = new FileInfo(FileName);
-            string ShellFile = fi.DirectoryName + "\\..\\JS-generated\\" + PartName + ".js";
+            string ShellFile = Path.Combine(fi.DirectoryName, "..", "JS-generated", PartName + ".js");
             string AllStrings = null;
             // parameters
             AllStrings += "//variable\n";
@@ -166,7 +166,7 @@ namespace WelriTra
             string line = null;
             AllStrings += "//base\n";
             String BaseString = null;
-            DirectoryInfo BaseNames = new DirectoryInfo(fi.DirectoryName + "\\..\\JS-base");
+            DirectoryInfo BaseNames = new DirectoryInfo(Path.Combine(fi.DirectoryName, "..", "JS-base"));
             FileInfo[] BaseFile = BaseNames.GetFiles(selmodel + ".js");
             if (BaseFile.Length != 0)
             {
@@ -177,13 +177,13 @@ namespace WelriTra
                     {
                         if (line.IndexOf("Feature3D.js") > 0)
                         {
-                            string ScriptPath = fi.DirectoryName + "\\..\\JS-library\\Feature3D.js";
+                            string ScriptPath = Path.Combine(fi.DirectoryName, "..", "JS-library", "Feature3D.js");
                             ScriptPath = ScriptPath.Replace("\\", "/");
                             line = "AGM.Document.LoadScript(\"" + ScriptPath + "\");";
                         }
                         else if (line.IndexOf("Feature2D.js") > 0)
                         {
-                            string ScriptPath = fi.DirectoryName + "\\..\\JS-library\\Feature2D.js";
+                            string ScriptPath = Path.Combine(fi.DirectoryName, "..", "JS-library", "Feature2D.js");
                             ScriptPath = ScriptPath.Replace("\\", "/");
                             line = "AGM.Document.LoadScript(\"" + ScriptPath + "\");";
                         }
@@ -197,7 +197,7 @@ namespace WelriTra
             // alter parameters  {C1 C2 C3}
             AllStrings += "//alter\n";
             string AlterString = null;
-            DirectoryInfo AlterNames = new DirectoryInfo(fi.DirectoryName + "\\..\\JS-alter");
+            DirectoryInfo AlterNames = new DirectoryInfo(Path.Combine(fi.DirectoryName, "..", "JS-alter"));
             foreach (MsmParaColumn column in tpCols)
             {
                 if (column._alter)
@@ -226,7 +226,7 @@ namespace WelriTra
             if ((iFormats & 0x0001) > 0)
             {
                 string modelingSAT = "";
-                modelingSAT = fi.DirectoryName + "\\..\\AGM-output\\ACIS\\" + PartName + ".sat";
+                modelingSAT = Path.Combine(fi.DirectoryName, "..", "AGM-output", "ACIS", PartName + ".sat");
                 modelingSAT = modelingSAT.Replace("\\", "\\\\");
                 AllStrings += "AGM.Modelling.SaveSat(\"" + modelingSAT + "\", 16, \"" + UnitName + "\");\n";
             }
@@ -234,7 +234,7 @@ namespace WelriTra
             if ((iFormats & 0x0010) > 0)
             {
                 string modelingSTEP = "";
-                modelingSTEP = fi.DirectoryName + "\\..\\AGM-output\\STEP\\" + PartName + ".step";
+                modelingSTEP = Path.Combine(fi.DirectoryName, "..", "AGM-output", "STEP", PartName + ".step");
                 modelingSTEP = modelingSTEP.Replace("\\", "\\\\");
                 AllStrings += "AGM.Modelling.ExportFile(\"" + modelingSTEP + "\",\"" + UnitName + "\"," + iPart.ToString() + ");\n";
             }
@@ -242,7 +242,7 @@ namespace WelriTra
             if ((iFormats & 0x0100) > 0)
             {
                 string modelingIGES = "";
-                modelingIGES = fi.DirectoryName + "\\..\\AGM-output\\IGES\\" + PartName + ".iges";
+                modelingIGES = Path.Combine(fi.DirectoryName, "..", "AGM-output", "IGES", PartName + ".iges");
                 modelingIGES = modelingIGES.Replace("\\", "\\\\");
                 AllStrings += "AGM.Modelling.ExportFile(\"" + modelingIGES + "\",\"" + UnitName + "\"," + iPart.ToString() + ");\n";
             }
@@ -250,7 +250,7 @@ namespace WelriTra
             if ((iFormats & 0x1000) > 0)
             {
                 string modelingDWG = "";
-                modelingDWG = fi.DirectoryName + "\\..\\AGM-output\\DWG\\" + PartName + ".dwg";
+                modelingDWG = Path.Combine(fi.DirectoryName, "..", "AGM-output", "DWG", PartName + ".dwg");
                 modelingDWG = modelingDWG.Replace("\\", "\\\\");
                 if (DrawingName.Length > 0)
                 {
@@ -265,7 +265,7 @@ namespace WelriTra
             if ((iFormats & 0x10000) > 0)
             {
                 string modelingDXF = "";
-                modelingDXF = fi.DirectoryName + "\\..\\AGM-output\\DXF\\" + PartName + ".dxf";
+                modelingDXF = Path.Combine(fi.DirectoryName, "..", "AGM-output", "DXF", PartName + ".dxf");
                 modelingDXF = modelingDXF.Replace("\\", "\\\\");
                 if (DrawingName.Length > 0)
                 {
@@ -280,7 +280,7 @@ namespace WelriTra
             if ((iFormats & 0x100000) > 0)
             {
                 string modelingX_T = "";
-                modelingX_T = fi.DirectoryName + "\\..\\AGM-output\\PARASOLID\\" + PartName + ".x_t";
+                modelingX_T = Path.Combine(fi.DirectoryName, "..", "AGM-output", "PARASOLID", PartName + ".x_t");
                 modelingX_T = modelingX_T.Replace("\\", "\\\\");
                 AllStrings += "AGM.Modelling.ExportFile(\"" + modelingX_T + "\");\n";
             }
