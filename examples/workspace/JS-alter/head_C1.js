@@ -1,0 +1,1 @@
+Feature3D.Chamfer(1);

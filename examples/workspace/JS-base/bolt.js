@@ -1,0 +1,2 @@
+AGM.Document.LoadScript("Feature3D.js");
+Feature3D.Cylinder(diameter / 2, length);
