@@ -19,8 +19,8 @@ namespace WelriTra
             int cols = 0;
             Boolean bHeader = true;
 
-            HashSet<string> hs1 = new HashSet<string>();
-            HashSet<int> hs2 = new HashSet<int>();
+            HashSet<string> hsHeaders = new HashSet<string>();
+            HashSet<int> hsRepeatedCols = new HashSet<int>();
             System.Collections.Hashtable htHeader = new System.Collections.Hashtable();
 
             while ((line = sr.ReadLine()) != null)
@@ -42,9 +42,9 @@ namespace WelriTra
 
                             htHeader.Add(i, hkeys[1]);
                         }
-                        else if(hs1.Contains(hkey))
+                        else if(hsHeaders.Contains(hkey))
                         {
-                            hs2.Add(i);
+                            hsRepeatedCols.Add(i);
                         }
                         else
                         {
@@ -56,7 +56,7 @@ namespace WelriTra
                             MsmParaColumn column = new MsmParaColumn(hkey, balter);
                             columns.Add(column);
 
-                            hs1.Add(hkey);
+                            hsHeaders.Add(hkey);
                         }
                     }
                 }
@@ -67,7 +67,7 @@ namespace WelriTra
                     int j = 0;
                     for (; i < cols; i++)
                     {
-                        if (!hs2.Contains(i))
+                        if (!hsRepeatedCols.Contains(i))
                         {
                             if(htHeader.Contains(i)==false && columns.Count > j)
                             {
