@@ -95,13 +95,13 @@ namespace WelriTra
                                 string value = ssnumber.Substring(split, ssnumber.Length - split);
                                 if (tpPairs.Contains(key))
                                 {
-                                    object pair = tpPairs[key];
+                                    MsmParaPair pair = (MsmParaPair)tpPairs[key];
                                     for (int j=0; j<tpCols.Count; j++)
                                     {
-                                        if (tpCols[j]._header == ((MsmParaPair)pair)._argument)
+                                        if (tpCols[j]._header == pair._argument)
                                         {
                                             tpCols[j]._value[i] = value;
-                                            ((MsmParaPair)pair)._value[i] = value;
+                                            pair._value[i] = value;
                                         }
                                     }
                                 }
