@@ -202,11 +202,11 @@ namespace WelriTra
             {
                 if (column._alter)
                 {
-                    string ascii = column._altervalue[iLineNum];
-                    if (ascii.Length > 0 && ascii[0] == 'C')
+                    string altervalue = column._altervalue[iLineNum];
+                    if (altervalue.Length > 0 && altervalue[0] == 'C')
                     {
-                        string FileName1 = column._header + "_" + ascii + ".js";
-                        FileInfo[] AlterFile = AlterNames.GetFiles(FileName1);
+                        string AlterFileName = column._header + "_" + altervalue + ".js";
+                        FileInfo[] AlterFile = AlterNames.GetFiles(AlterFileName);
                         if (AlterFile.Length != 0)
                         {
                             reader = new StreamReader(AlterFile[0].FullName, Encoding.UTF8);
