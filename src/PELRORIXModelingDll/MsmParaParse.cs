@@ -225,32 +225,28 @@ namespace WelriTra
             // SAT
             if ((iFormats & 0x0001) > 0)
             {
-                string modelingSAT = "";
-                modelingSAT = Path.Combine(fi.DirectoryName, "..", "AGM-output", "ACIS", PartName + ".sat");
+                string modelingSAT = Path.Combine(fi.DirectoryName, "..", "AGM-output", "ACIS", PartName + ".sat");
                 modelingSAT = modelingSAT.Replace("\\", "\\\\");
                 AllStrings += "AGM.Modelling.SaveSat(\"" + modelingSAT + "\", 16, \"" + UnitName + "\");\n";
             }
             // STEP
             if ((iFormats & 0x0010) > 0)
             {
-                string modelingSTEP = "";
-                modelingSTEP = Path.Combine(fi.DirectoryName, "..", "AGM-output", "STEP", PartName + ".step");
+                string modelingSTEP = Path.Combine(fi.DirectoryName, "..", "AGM-output", "STEP", PartName + ".step");
                 modelingSTEP = modelingSTEP.Replace("\\", "\\\\");
                 AllStrings += "AGM.Modelling.ExportFile(\"" + modelingSTEP + "\",\"" + UnitName + "\"," + iPart.ToString() + ");\n";
             }
             // IGES
             if ((iFormats & 0x0100) > 0)
             {
-                string modelingIGES = "";
-                modelingIGES = Path.Combine(fi.DirectoryName, "..", "AGM-output", "IGES", PartName + ".iges");
+                string modelingIGES = Path.Combine(fi.DirectoryName, "..", "AGM-output", "IGES", PartName + ".iges");
                 modelingIGES = modelingIGES.Replace("\\", "\\\\");
                 AllStrings += "AGM.Modelling.ExportFile(\"" + modelingIGES + "\",\"" + UnitName + "\"," + iPart.ToString() + ");\n";
             }
             // DWG
             if ((iFormats & 0x1000) > 0)
             {
-                string modelingDWG = "";
-                modelingDWG = Path.Combine(fi.DirectoryName, "..", "AGM-output", "DWG", PartName + ".dwg");
+                string modelingDWG = Path.Combine(fi.DirectoryName, "..", "AGM-output", "DWG", PartName + ".dwg");
                 modelingDWG = modelingDWG.Replace("\\", "\\\\");
                 if (DrawingName.Length > 0)
                 {
@@ -264,8 +260,7 @@ namespace WelriTra
             // DXF
             if ((iFormats & 0x10000) > 0)
             {
-                string modelingDXF = "";
-                modelingDXF = Path.Combine(fi.DirectoryName, "..", "AGM-output", "DXF", PartName + ".dxf");
+                string modelingDXF = Path.Combine(fi.DirectoryName, "..", "AGM-output", "DXF", PartName + ".dxf");
                 modelingDXF = modelingDXF.Replace("\\", "\\\\");
                 if (DrawingName.Length > 0)
                 {
@@ -279,8 +274,7 @@ namespace WelriTra
             // PARASOLID
             if ((iFormats & 0x100000) > 0)
             {
-                string modelingX_T = "";
-                modelingX_T = Path.Combine(fi.DirectoryName, "..", "AGM-output", "PARASOLID", PartName + ".x_t");
+                string modelingX_T = Path.Combine(fi.DirectoryName, "..", "AGM-output", "PARASOLID", PartName + ".x_t");
                 modelingX_T = modelingX_T.Replace("\\", "\\\\");
                 AllStrings += "AGM.Modelling.ExportFile(\"" + modelingX_T + "\");\n";
             }
