@@ -82,7 +82,7 @@ namespace WelriTra
                             for(int j=0; j<ssnumber.Length; j++)
                             {
                                 int c = Convert.ToInt16(ssnumber[j]);
-                                if(47<c && c<58)
+                                if('0' <= c && c <= '9')
                                 {
                                     bfind = true;
                                     split = j;
